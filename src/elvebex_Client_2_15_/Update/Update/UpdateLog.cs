@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+using myAPI;
+namespace Update
+{
+    class UpdateLog
+    {
+    }
+}
