@@ -6,6 +6,7 @@ using System.Net;
 using System.Threading;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Configuration;
 namespace Update
 {
     public partial class Form1 : Form
@@ -27,7 +28,7 @@ namespace Update
                     }
                     string path = myHelper.soft.Url + filename;//url服务器
 
-                    if (!DownloadFile(path, (myHelper.localFolder + localfilename).Replace("/", "\\")))
+                    if (!DownloadFile(path, (myHelper.localFolder + localfilename).Replace('/', Path.DirectorySeparatorChar)))
                     {
                         MessageBox.Show(filename + "下载失败，请稍后重试！", "文件异常", MessageBoxButtons.OK, MessageBoxIcon.Information);
                         myAPI.WriteLog(filename + "下载失败，请稍后重试！");
@@ -153,12 +154,13 @@ namespace Update
 
         private void Form1_Load(object sender, EventArgs e)
         {
-            myHelper.localFolder = Environment.CurrentDirectory + "\\";
+            myHelper.localFolder = Environment.CurrentDirectory + Path.DirectorySeparatorChar;
             ServicePointManager.DefaultConnectionLimit = 200;
             btnForceUpdate.Enabled = false;
 
             btnLoad_Click(sender, e);
-            btnCheck_Click(sender, e);
+            if (!this.IsDisposed)
+                btnCheck_Click(sender, e);
         }
 
         private void btnLoad_Click(object sender, EventArgs e)
@@ -241,7 +243,7 @@ namespace Update
             //ping百度，检测是否断网
             string path = myHelper.soft.Url + myHelper.Serverxml;
             myAPI.WriteLog("开始升级检测");
-            if(!myAPI.PingIP("www.baidu.com"))
+            if(!myAPI.PingIP(ConfigurationManager.AppSettings["PingHost"]))
             {
                 myAPI.WriteLog( "服务器连接异常！");
                 MessageBox.Show("服务器连接异常！", "请检查网络连接!", MessageBoxButtons.OK, MessageBoxIcon.Information);

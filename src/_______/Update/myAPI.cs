@@ -15,6 +15,7 @@ namespace Update
         static public void WriteLog(string msg)
         {
             string path = "Log.txt";
+            File.AppendAllText(path, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + msg + Environment.NewLine);
         }
         #region PingIP 
 
@@ -55,7 +56,7 @@ namespace Update
         static public string GetExeFolder()
         {
             string appFile = Assembly.GetExecutingAssembly().Location;
-            appFile = appFile.Substring(0, appFile.LastIndexOf('\\'));
+            appFile = appFile.Substring(0, appFile.LastIndexOf(Path.DirectorySeparatorChar));
             return appFile;
         }
         #endregion

@@ -1,5 +1,4 @@
 using System;
-using myAPI;
 
 namespace Update
 {

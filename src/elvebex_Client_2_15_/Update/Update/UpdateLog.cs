@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using myAPI;
 namespace Update
 {
     class UpdateLog

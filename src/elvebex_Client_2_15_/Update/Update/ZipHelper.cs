@@ -1,16 +1,15 @@
 using System;
 using System.IO;
 
-using SharpCompress.Archive;
-using SharpCompress.Archive.Rar;
-using SharpCompress.Archive.Zip;
-using SharpCompress.Archive.SevenZip;
-using SharpCompress.Archive.Tar;
+using SharpCompress.Archives;
+using SharpCompress.Archives.Rar;
+using SharpCompress.Archives.Zip;
+using SharpCompress.Archives.SevenZip;
+using SharpCompress.Archives.Tar;
 
-using SharpCompress.Reader;
+using SharpCompress.Readers;
 using SharpCompress.Common;
 using SharpCompress;
-using myAPI;
 
 namespace Update
 {
@@ -21,18 +20,18 @@ namespace Update
         {
             using (Stream stream = System.IO.File.OpenRead(FileName))
             {
-                IReader reader = ReaderFactory.Open(stream, Options.KeepStreamsOpen);
+                IReader reader = ReaderFactory.Open(stream, new ReaderOptions { LeaveStreamOpen = true });
                 while (reader.MoveToNextEntry())
                 {
                     if (!reader.Entry.IsDirectory)
                     {
-                        Console.WriteLine(reader.Entry.FilePath);
-                        string exeFolder = myAPI.myAPI.GetExeFolder();
-                        if (!IsInsideFolder(exeFolder, reader.Entry.FilePath))
+                        Console.WriteLine(reader.Entry.Key);
+                        string exeFolder = myAPI.GetExeFolder();
+                        if (!IsInsideFolder(exeFolder, reader.Entry.Key))
                         {
-                            throw new InvalidDataException("Archive entry points outside the target folder: " + reader.Entry.FilePath);
+                            throw new InvalidDataException("Archive entry points outside the target folder: " + reader.Entry.Key);
                         }
-                        reader.WriteEntryToDirectory(exeFolder, ExtractOptions.ExtractFullPath | ExtractOptions.Overwrite);
+                        reader.WriteEntryToDirectory(exeFolder, new ExtractionOptions { ExtractFullPath = true, Overwrite = true });
                     }
                 }
             }
