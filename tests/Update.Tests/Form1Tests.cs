@@ -168,7 +168,8 @@ namespace Update.Tests
 
             Assert.Equal(new[] { "检查结果" }, captions);
             string log = File.ReadAllText("Log.txt");
-            Assert.True(log.IndexOf("开始升级检测") < log.IndexOf("未发现新版本 Demo"), log);
+            int start = log.IndexOf("开始升级检测"), result = log.IndexOf("未发现新版本 Demo");
+            Assert.True(start >= 0 && start < result, log);
             Assert.True(Find<Button>("btnForceUpdate").Enabled);
 
             Find<Button>("btnForceUpdate").PerformClick();
