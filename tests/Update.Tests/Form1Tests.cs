@@ -220,7 +220,9 @@ namespace Update.Tests
             Start(DialogResult.Yes);
             WaitFor("文件异常");
 
-            Assert.Contains("Log.txt下载失败", File.ReadAllText("Log.txt"));
+            string log = File.ReadAllText("Log.txt");
+            Assert.Contains("开始升级 Demo", log);
+            Assert.Contains("Log.txt下载失败", log);
             Assert.Contains("<Version>1.0</Version>", File.ReadAllText("UpdateSet.xml"));
         }
 

@@ -164,7 +164,7 @@ namespace Update
             //------------------------------
             long hLength = GetHttpLength(url);
 
-            if (hLength == 745)//网络上没有该文件
+            if (hLength == 0)//网络上没有该文件
             {
                 return false;
             }
