@@ -3,7 +3,7 @@
 set -eu
 cd "$(dirname "$0")"
 rm -rf run
-dotnet build src/_______/Update -o run
+dotnet build src/Update -o run
 gcc -shared -fPIC -o run/libuser32.so stubs/user32/user32.c
 cp stubs/Demo.exe run/
 sed -i 's/www.baidu.com/127.0.0.1/' run/Update.exe.config
