@@ -28,13 +28,13 @@ namespace Update
         {
             try
             {
-                Ping ping4non = new Ping();
-                PingOptions po4 = new PingOptions();
-                po4.DontFragment = true;
-                string data4non = "";
-                byte[] buffer4non = Encoding.UTF8.GetBytes(data4non);
-                int time4non = 120;
-                PingReply pr = ping4non.Send(strIpOrDName, time4non, buffer4non, po4);
+                Ping ping = new Ping();
+                PingOptions options = new PingOptions();
+                options.DontFragment = true;
+                string data = "";
+                byte[] buffer = Encoding.UTF8.GetBytes(data);
+                int timeout = 120;
+                PingReply pr = ping.Send(strIpOrDName, timeout, buffer, options);
                 string result = pr.Status.ToString();
                 if (result == "Success")
                 {
