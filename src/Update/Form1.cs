@@ -166,8 +166,7 @@ namespace Update
         private void btnLoad_Click(object sender, EventArgs e)
         {
             #region 读取xml文件，返回列表
-            bool b = File.Exists(myHelper.Localxml);
-            if(!b)
+            if(!File.Exists(myHelper.Localxml))
             {
                 myAPI.WriteLog(myHelper.Localxml + "文件不存在，请重新下载文件！");
                 MessageBox.Show(myHelper.Localxml + "文件不存在，请重新下载文件！", "文件异常", MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -278,10 +277,10 @@ namespace Update
             var softnode = ((XmlElement)node).GetElementsByTagName("File");
 
             //读取Soft节点下的文件名
-            foreach (XmlNode nodes1 in softnode)
+            foreach (XmlNode filenode in softnode)
             {
 
-                string filename = nodes1.InnerText.Replace("\\", "/");
+                string filename = filenode.InnerText.Replace("\\", "/");
                 if (filename[0] == '/')
                     filename = filename.Substring(1);
                 filename = filename.Trim();
@@ -314,12 +313,12 @@ namespace Update
                     int totalCount = 100;//默认100，展示下载进度
                     pBar1.Value = 0;
                     lPer.Text = " ";
-                    DataWrite aa = new DataWrite();
+                    DataWrite dataWrite = new DataWrite();
 
-                    aa.UpdateUIDelegate = UpdataUIStatus;
+                    dataWrite.UpdateUIDelegate = UpdataUIStatus;
 
-                    aa.TaskCallBack = Accomplish;
-                    Thread t = new Thread(aa.Doupdate);
+                    dataWrite.TaskCallBack = Accomplish;
+                    Thread t = new Thread(dataWrite.Doupdate);
                     t.IsBackground = true;
                     t.Start(totalCount);
 
@@ -348,12 +347,12 @@ namespace Update
                 int totalCount = 100;//默认100，展示下载进度
                 pBar1.Value = 0;
                 lPer.Text = " ";
-                DataWrite aa = new DataWrite();
+                DataWrite dataWrite = new DataWrite();
 
-                aa.UpdateUIDelegate = UpdataUIStatus;
+                dataWrite.UpdateUIDelegate = UpdataUIStatus;
 
-                aa.TaskCallBack = Accomplish;
-                Thread t = new Thread(aa.Doupdate);
+                dataWrite.TaskCallBack = Accomplish;
+                Thread t = new Thread(dataWrite.Doupdate);
                 t.IsBackground = true;
                 t.Start(totalCount);
 
@@ -414,14 +413,14 @@ namespace Update
 
         private void btnLogFile_Click(object sender, EventArgs e)
         {
-            string file2 = "Log.txt";
-            if (!File.Exists(file2))
+            string logfile = "Log.txt";
+            if (!File.Exists(logfile))
             {
-                FileStream f = File.Create(file2);
+                FileStream f = File.Create(logfile);
                 f.Close();
             }
             //记事本打开文件
-            System.Diagnostics.Process.Start(file2);
+            System.Diagnostics.Process.Start(logfile);
         }
     }
 }
